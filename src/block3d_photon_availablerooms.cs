@@ -1,0 +1,118 @@
+using System;
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+public class block3d_photon_availablerooms : MonoBehaviour
+{
+	public GUISkin m_GUISkin;
+
+	public Rect m_RoomsPos = new Rect( 64, 168, 360, 184 );
+
+	public Vector2 m_BtnScale = new Vector2( 0.27f, 0.06f );
+	public float m_LblScale = 0.02f;
+	public string m_AreaStyle = string.Empty;
+
+	private List<RoomInfo> m_AvailableRooms;
+	public string m_LevelToFilter;
+	
+	private Vector2 m_RoomScroll;
+	
+	void Start ()
+	{
+		m_AvailableRooms = new List<RoomInfo>();
+
+		if (PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby)
+		{
+			m_AvailableRooms.AddRange(PhotonNetwork.GetRoomList());
+		}
+	}
+
+	void Update()
+	{
+		// The list is rebuilt only when the room count changes, so updates that keep the count the
+		// same are not picked up.
+		if( PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby && m_AvailableRooms.Count != PhotonNetwork.GetRoomList().Length ) {
+			m_AvailableRooms.Clear();
+			m_AvailableRooms.AddRange(PhotonNetwork.GetRoomList());
+			m_AvailableRooms.Sort( sortRooms );
+		}
+	}
+
+	
+	void OnGUI()
+	{
+		if (PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby)
+		{
+			GUI.skin = m_GUISkin;
+			GUIStyle lblStyle = new GUIStyle("Label");
+			GUIStyle btnStyle = new GUIStyle("Button");
+			btnStyle.fixedWidth = Screen.width * m_BtnScale.x;
+			btnStyle.fixedHeight = Screen.height * m_BtnScale.y;
+			btnStyle.fontSize = (int)(Screen.height *  m_LblScale );
+			lblStyle.fontSize = (int)(Screen.height *  m_LblScale ) ;
+			lblStyle.normal.textColor = Color.black;
+			lblStyle.normal.textColor = Color.black;
+			if( m_AreaStyle != string.Empty ){
+				GUILayout.BeginArea( BRASANIA_HELPERS.SCALE( m_RoomsPos ), string.Empty, (GUIStyle)m_AreaStyle );
+			}
+			else {
+				GUILayout.BeginArea( BRASANIA_HELPERS.SCALE( m_RoomsPos ) );
+			}
+			m_RoomScroll = GUILayout.BeginScrollView( m_RoomScroll, new GUILayoutOption[0] );
+			m_AvailableRooms.Sort( sortRooms );
+			foreach (RoomInfo room in m_AvailableRooms)
+			{
+				// Full rooms are hidden, and only rooms whose SceneName property matches the
+				// chosen level are listed.
+				if (m_AvailableRooms.Count > 0 && room.playerCount < room.maxPlayers )
+				{
+					if( (string) room.customProperties["SceneName"] == m_LevelToFilter ) {
+						GUILayout.BeginHorizontal( "box" );
+						string roomName = string.Format("[{0}] {1}", (string) room.customProperties["GameMode"], room.name);
+						GUILayout.Label( roomName, lblStyle );
+						GUILayout.FlexibleSpace();
+						GUILayout.Label( room.playerCount.ToString() + "/" + room.maxPlayers.ToString(), lblStyle );
+						GUILayout.FlexibleSpace();
+						btnStyle.normal.textColor = Color.black;
+						if (GUILayout.Button("Join Room", btnStyle))
+						{
+							
+							Hashtable customProps = new Hashtable();
+							customProps.Add( "room", room.name );
+		
+							// The menu is told first, then the join request is sent.
+							photon_mainmenu.Instance.OnJoinRoomName();
+							PhotonNetwork.JoinRoom( room.name );
+						}
+						GUILayout.EndHorizontal();	
+					}
+				}
+			}
+			
+			// The empty message counts all rooms, so it stays hidden when rooms exist but none
+			// match the filter or have space.
+			if (m_AvailableRooms.Count == 0)
+			{
+				GUILayout.Label("No rooms available...", lblStyle);
+			}
+
+			GUILayout.EndScrollView();
+			GUILayout.EndArea();
+		}
+	}
+
+	/// <summary>
+	/// Rooms with no players compare equal to everything, so the order is only meaningful among
+	/// occupied rooms, fullest first.
+	/// </summary>
+	private static int sortRooms(RoomInfo A, RoomInfo B)
+	{
+		if (B.playerCount > 0 && A.playerCount > 0) {
+			return B.playerCount - A.playerCount;
+		} else {
+			return 0;
+		}
+	}	
+	
+}
