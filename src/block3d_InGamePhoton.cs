@@ -76,6 +76,8 @@ public class block3d_InGamePhoton : Photon.MonoBehaviour {
 		PhotonNetwork.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable{{"Cubes", 0}});
 		PhotonNetwork.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable{{"MaxKills", 0}});
 		PhotonNetwork.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable{{"team", string.Empty}});
+		PhotonNetwork.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable{{"Kills_Buffer", 0}});
+		PhotonNetwork.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable{{"Deaths_Buffer", 0}});
 		// The master client publishes its kill limit; other clients take it from the room, so
 		// every client ends the round at the same count.
 		if(PhotonNetwork.isMasterClient)

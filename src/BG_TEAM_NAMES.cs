@@ -1,0 +1,5 @@
+public enum BG_TEAM_NAMES
+{
+	TEAM_A,
+	TEAM_B
+}

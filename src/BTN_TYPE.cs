@@ -1,0 +1,6 @@
+public enum BTN_TYPE
+{
+	loadlevel,
+	callfunction,
+	navigation
+}

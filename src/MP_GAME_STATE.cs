@@ -1,0 +1,4 @@
+public enum MP_GAME_STATE
+{
+	joined
+}

@@ -1,0 +1,9 @@
+public enum REMOTE_PROJECTILE_TYPE
+{
+	rpg,
+	grenade,
+	laser,
+	flamer,
+	slimer,
+	megabusterlaser
+}
