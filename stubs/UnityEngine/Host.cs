@@ -63,10 +63,10 @@ namespace UnityEngine
 		public static List<Drawn> Drawn { get { return GUI.s_Last; } }
 		/// <summary>The lines Debug and print have written.</summary>
 		public static List<string> Log { get { return Debug.s_Lines; } }
-		/// <summary>The enabled GUITexts of active objects, with their screen position.</summary>
+		/// <summary>The enabled, non-empty GUITexts of active objects, with their screen position.</summary>
 		public static List<string> Texts()
 		{
-			return Object.FindObjectsOfType<GUIText>().Where(t => t.enabled).Select(t => string.Format("{0} @ ({1:F0}, {2:F0})", t.text,
+			return Object.FindObjectsOfType<GUIText>().Where(t => t.enabled && t.text != "").Select(t => string.Format("{0} @ ({1:F0}, {2:F0})", t.text,
 				t.transform.position.x * Screen.width + t.pixelOffset.x, t.transform.position.y * Screen.height + t.pixelOffset.y)).ToList();
 		}
 
