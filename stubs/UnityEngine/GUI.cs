@@ -80,11 +80,11 @@ namespace UnityEngine
 		internal static Rect area { get { return s_Area; } }
 	}
 
-	/// <summary>Layout calls record at the rect of their area.</summary>
+	/// <summary>Layout calls record at the rect of their area; an area with a style draws its box.</summary>
 	public static class GUILayout
 	{
 		public static void BeginArea(Rect screenRect) { GUI.Area(screenRect); }
-		public static void BeginArea(Rect screenRect, string text, GUIStyle style) { GUI.Area(screenRect); if (text != "") GUI.Record("label", text, screenRect, style); }
+		public static void BeginArea(Rect screenRect, string text, GUIStyle style) { GUI.Area(screenRect); GUI.Record("box", text, screenRect, style); }
 		public static void EndArea() { }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
