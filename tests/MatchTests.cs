@@ -5,7 +5,7 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public class MatchTests : GameTest
 {
-	static Drawn[] Box(Rect box) { Rect r = BRASANIA_HELPERS.SCALE(box); return Host.Drawn.Where(d => d.Rect.Equals(r)).ToArray(); }
+	static Drawn[] Box(Rect box) { Rect r = BRASANIA_HELPERS.SCALE(box); return Host.Drawn.Where(d => d.Kind != "box" && d.Rect.Equals(r)).ToArray(); }
 	static string Parts(GameObject go) { return string.Join(",", go.transform.Cast<Transform>().Select(t => t.name + (t.gameObject.activeSelf ? "+" : "-"))); }
 
 	[Fact]
