@@ -85,6 +85,8 @@ namespace UnityEngine
 			PhotonNetwork.Join(PhotonNetwork.room, p);
 			return p;
 		}
+		/// <summary>The server's clock moves by ms against this client's; the client sees it on its next fetch.</summary>
+		public static void ServerClock(int ms) { PhotonNetwork.networkingPeer.m_ServerOffset += ms; }
 		/// <summary>Another player's networked object, as this client's remote copy of it.</summary>
 		public static GameObject InstantiateAs(PhotonPlayer owner, string prefabName, Vector3 position, Quaternion rotation)
 		{
