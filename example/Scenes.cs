@@ -46,8 +46,6 @@ public static class Scenes
 		btn.m_BtnType = BTN_TYPE.callfunction;
 		btn.m_FunctionGameObject = target;
 		btn.m_FuncName = function;
-		btn.m_GUI_ToDisable = new GameObject[0];
-		btn.m_GUI_ToEnable = new GameObject[0];
 		Text("label", label, x, y, go.transform);
 		return btn;
 	}
@@ -176,6 +174,8 @@ public static class Scenes
 		cam.transform.localPosition = new Vector3(0, 1.5f, 0);
 		cam.AddComponent<Camera>();
 		cam.AddComponent<MouseLook>().enabled = false;
+		GameObject arms = Go("arms", cam.transform);
+		arms.AddComponent<Renderer>();
 		GameObject remote = Go("remote_character", root.transform, false);
 		remote.AddComponent<Renderer>();
 		GameObject head = Go("head", remote.transform);
@@ -209,7 +209,6 @@ public static class Scenes
 		hit.m_SHOWTESTINGBOX = true;
 		brasania_weaponManager wm = root.AddComponent<brasania_weaponManager>();
 		wm.m_Weapons = new[] { gun, rpg };
-		wm.m_LocalRangedWeapons = new brasania_rangedWeapon[0];
 
 		block3d_photonPlayerSync sync = root.AddComponent<block3d_photonPlayerSync>();
 		sync.m_RemoteCharacter = remote;
@@ -223,13 +222,11 @@ public static class Scenes
 		sync.m_MouseLook = root.GetComponent<MouseLook>();
 		sync.m_RemoteWeaponManager = wm;
 		sync.m_Skins = new[] { new Material { color = Color.white }, new Material { color = Color.blue } };
-		sync.m_LocalPlayerStuff = cam;
+		sync.m_LocalPlayerStuff = arms;
 		sync.m_RemotePlayerStuff = remote;
 		sync.m_RemoteRagdollPlayerStuff = chest;
 		sync.m_RemoteHeadScript = headRot;
 		sync.m_HitScript = hit;
-		sync.m_LocalGunSounds = new AudioSource[0];
-		sync.m_RemoteGunSounds = new AudioSource[0];
 		return root;
 	}
 

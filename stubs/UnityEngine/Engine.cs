@@ -176,6 +176,21 @@ namespace UnityEngine
 			return value;
 		}
 
+		/// <summary>As Unity's serializer leaves a script: no public string, array, list or [Serializable] field is null.</summary>
+		internal static void Serialized(object target)
+		{
+			for (Type type = target.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
+				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+				{
+					Type t = f.FieldType;
+					if (f.GetValue(target) != null || typeof(Object).IsAssignableFrom(t)) continue;
+					if (t == typeof(string)) f.SetValue(target, "");
+					else if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+					else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
+					else if (t.IsClass && t.IsSerializable && t.Assembly != typeof(object).Assembly && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(target, Activator.CreateInstance(t));
+				}
+		}
+
 		static MethodInfo find(Type type, string name)
 		{
 			if (s_Methods.TryGetValue((type, name), out MethodInfo m)) return m;

@@ -81,6 +81,7 @@ namespace UnityEngine
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 				if (GetComponent(r.m_Type) == null) AddComponent(r.m_Type);
 			Component c = (Component)Activator.CreateInstance(type);
+			if (c is MonoBehaviour) Engine.Serialized(c);
 			c.m_GameObject = this;
 			m_Components.Add(c);
 			Engine.Added(c);
