@@ -80,7 +80,7 @@ public class brasania_weaponManager : Photon.MonoBehaviour {
 				photonView.RPC(_funcName,PhotonTargets.All,_cpy);
 			}//end if
 		}//end not null
-	
+		m_isFlamer = m_isSlimer = false;
 	}//end onfirerpg
 	
 	void createProjectile(GameObject _proj,ExitGames.Client.Photon.Hashtable _data) {
