@@ -167,7 +167,7 @@ namespace UnityEngine
 				foreach (object item in list) copy.Add(fix(item, map));
 				return copy;
 			}
-			if (value != null && value.GetType().IsClass && value.GetType().IsSerializable && !(value is string) && value.GetType().Assembly != typeof(object).Assembly)
+			if (value != null && value.GetType().IsClass && value.GetType().IsDefined(typeof(SerializableAttribute), false) && !(value is string) && value.GetType().Assembly != typeof(object).Assembly)
 			{
 				object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
 				fixFields(copy, map);
@@ -187,7 +187,7 @@ namespace UnityEngine
 					if (t == typeof(string)) f.SetValue(target, "");
 					else if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
 					else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
-					else if (t.IsClass && t.IsSerializable && t.Assembly != typeof(object).Assembly && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(target, Activator.CreateInstance(t));
+					else if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(target, Activator.CreateInstance(t));
 				}
 		}
 
