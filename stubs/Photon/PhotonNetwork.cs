@@ -173,6 +173,7 @@ public static class PhotonNetwork
 	{
 		if (room == null) { Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Client should be in a room."); return null; }
 		if (!Engine.s_Prefabs.TryGetValue(prefabName, out GameObject prefab)) { Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Verify the Prefab is in a Resources folder."); return null; }
+		// The prefab's views carry the IDs and owner while it is cloned, so the copies have them before Awake.
 		s_ViewCount++;
 		int first = owner.ID * 1000 + s_ViewCount;
 		foreach (PhotonView v in prefab.GetComponentsInChildren<PhotonView>())

@@ -62,9 +62,7 @@ public class PhotonStream
 	List<object> m_Data;
 	int m_Read;
 	public bool isWriting { get; private set; }
-	public bool isReading { get { return !isWriting; } }
 	public PhotonStream(bool write, object[] incomingData) { isWriting = write; m_Data = new List<object>(incomingData ?? new object[0]); }
-	public int Count { get { return m_Data.Count; } }
 	public void SendNext(object obj) { m_Data.Add(obj); }
 	public object ReceiveNext() { return m_Read < m_Data.Count ? m_Data[m_Read++] : null; }
 	public object[] ToArray() { return m_Data.ToArray(); }

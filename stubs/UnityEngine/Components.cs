@@ -42,7 +42,6 @@ namespace UnityEngine
 			get { if (!m_Own && m_Material != null) { m_Material = new Material(m_Material); m_Own = true; } return m_Material; }
 			set { m_Material = value; m_Own = false; }
 		}
-		public Material sharedMaterial { get { return m_Material; } }
 		public Bounds bounds { get { return new Bounds(transform.position, size); } }
 		internal override void OnCloned(Dictionary<Object, Object> map) { m_Own = false; }
 	}

@@ -144,12 +144,9 @@ namespace UnityEngine
 
 		static void fixFields(object target, Dictionary<Object, Object> map)
 		{
-			for (Type type = target.GetType(); type != null && type != typeof(Behaviour) && type != typeof(Component); type = type.BaseType)
-			{
-				if (type == typeof(MonoBehaviour) || type == typeof(Transform)) break;
+			for (Type type = target.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(Behaviour) && type != typeof(Component); type = type.BaseType)
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					f.SetValue(target, fix(f.GetValue(target), map));
-			}
 		}
 
 		static object fix(object value, Dictionary<Object, Object> map)
@@ -199,8 +196,6 @@ namespace UnityEngine
 					.Where(x => x.Name == name).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
 			return s_Methods[(type, name)] = m;
 		}
-
-		internal static MethodInfo Find(Type type, string name) { return find(type, name); }
 
 		/// <summary>Calls a message by name, as Unity does: any access level, the value passed when the method takes one.</summary>
 		internal static bool Call(MonoBehaviour mb, string name, params object[] args)
@@ -275,7 +270,6 @@ namespace UnityEngine
 		internal static void Frame()
 		{
 			Time.time += Time.deltaTime;
-			Time.frameCount++;
 			foreach (MonoBehaviour mb in live())
 				if (mb.m_Awoken && !mb.m_Started && mb.enabled && !mb.m_Destroyed) { mb.m_Started = true; Call(mb, "Start"); }
 			PhotonNetwork.Dispatch();

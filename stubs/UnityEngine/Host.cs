@@ -25,7 +25,7 @@ namespace UnityEngine
 			Sounds.Clear();
 			QuitRequested = false;
 			Random.s_Rng = new System.Random(seed);
-			Time.time = 0; Time.frameCount = 0;
+			Time.time = 0;
 			Screen.width = 1024; Screen.height = 768;
 			Application.platform = RuntimePlatform.WindowsPlayer;
 			Application.isEditor = false;
