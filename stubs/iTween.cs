@@ -20,6 +20,12 @@ public class iTween : MonoBehaviour
 
 	static Vector3 euler(GameObject target, bool local) { return local ? target.transform.localEulerAngles : target.transform.eulerAngles; }
 
+	static void turn(GameObject target, bool local, Vector3 from, Vector3 to, float k)
+	{
+		Vector3 e = new Vector3(Mathf.LerpAngle(from.x, to.x, k), Mathf.LerpAngle(from.y, to.y, k), Mathf.LerpAngle(from.z, to.z, k));
+		if (local) target.transform.localEulerAngles = e; else target.transform.eulerAngles = e;
+	}
+
 	/// <summary>Turns the target to "rotation" over "time" seconds, then sends "oncomplete" to it.</summary>
 	public static void RotateTo(GameObject target, Hashtable args)
 	{
@@ -35,10 +41,7 @@ public class iTween : MonoBehaviour
 	public static void RotateUpdate(GameObject target, Hashtable args)
 	{
 		bool local = args["islocal"] is bool b && b;
-		Vector3 from = euler(target, local), to = (Vector3)args["rotation"];
-		float k = Time.deltaTime / (args["time"] is float f && f > 0 ? f : 1f);
-		Vector3 e = new Vector3(Mathf.LerpAngle(from.x, to.x, k), Mathf.LerpAngle(from.y, to.y, k), Mathf.LerpAngle(from.z, to.z, k));
-		if (local) target.transform.localEulerAngles = e; else target.transform.eulerAngles = e;
+		turn(target, local, euler(target, local), (Vector3)args["rotation"], Time.deltaTime / (args["time"] is float f && f > 0 ? f : 1f));
 	}
 
 	/// <summary>The full-screen fade object (a GUITexture), made once and given the texture.</summary>
@@ -81,8 +84,7 @@ public class iTween : MonoBehaviour
 			g.color = new Color(g.color.r, g.color.g, g.color.b, m_From.x + (m_To.x - m_From.x) * k);
 			return;
 		}
-		Vector3 e = new Vector3(Mathf.LerpAngle(m_From.x, m_To.x, k), Mathf.LerpAngle(m_From.y, m_To.y, k), Mathf.LerpAngle(m_From.z, m_To.z, k));
-		if (m_Local) transform.localEulerAngles = e; else transform.eulerAngles = e;
+		turn(gameObject, m_Local, m_From, m_To, k);
 		if (k >= 1)
 		{
 			Destroy(this);

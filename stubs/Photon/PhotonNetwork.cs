@@ -95,8 +95,7 @@ public static class PhotonNetwork
 
 	static void enter(Room r)
 	{
-		player.ID = r.m_NextId++;
-		r.m_Players.Add(player);
+		Join(r, player);
 		room = r;
 		connectionStateDetailed = PeerState.Joined;
 		Callback("OnJoinedRoom");

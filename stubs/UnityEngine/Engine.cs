@@ -261,10 +261,10 @@ namespace UnityEngine
 			return list;
 		}
 
-		static void each(string message, bool needEnabled = true)
+		static void each(string message, Action before = null)
 		{
 			foreach (MonoBehaviour mb in live())
-				if (mb.m_Started && !mb.m_Destroyed && (!needEnabled || mb.enabled) && mb.gameObject.activeInHierarchy) Call(mb, message);
+				if (mb.m_Started && !mb.m_Destroyed && mb.enabled && mb.gameObject.activeInHierarchy) { before?.Invoke(); Call(mb, message); }
 		}
 
 		internal static void Frame()
@@ -288,8 +288,7 @@ namespace UnityEngine
 			}
 			each("LateUpdate");
 			GUI.BeginFrame();
-			foreach (MonoBehaviour mb in live())
-				if (mb.m_Started && mb.enabled && !mb.m_Destroyed && mb.gameObject.activeInHierarchy) { GUI.changed = false; Call(mb, "OnGUI"); }
+			each("OnGUI", () => GUI.changed = false);
 			GUI.EndFrame();
 			Input.EndFrame();
 			foreach (KeyValuePair<Object, float> d in s_Destroys.ToArray())
