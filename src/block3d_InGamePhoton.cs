@@ -302,7 +302,7 @@ public class block3d_InGamePhoton : Photon.MonoBehaviour {
 		// checkKills does not fire again on the old scores.
 		yield return new WaitForSeconds(1);
 		//reset the text
-		m_FinshedStr = string.Empty;
+		m_PauseText.text = m_FinshedStr = string.Empty;
 		m_RoundEnded = false;
 		m_BTNGO.guiTexture.enabled = true;
 	}
