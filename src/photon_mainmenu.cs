@@ -40,6 +40,11 @@ public class photon_mainmenu : MonoBehaviour
 		m_txtLoading.enabled = false;
 	}
 
+	private void OnPhotonJoinRoomFailed()
+	{
+		m_txtLoading.enabled = false;
+	}
+
 	public void SetCurrentLevel(photon_level _level)
 	{
 		m_CurrentLevel = _level;
@@ -60,6 +65,10 @@ public class photon_mainmenu : MonoBehaviour
 	/// </summary>
 	public void SpawnPlayer()
 	{
+		if (m_Player)
+		{
+			return;
+		}
 		foreach (bg_Spawnpoint sp in m_SpawnPoints)
 		{
 			if (sp.CanSpawn())

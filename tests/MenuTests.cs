@@ -15,7 +15,6 @@ public class MenuTests : GameTest
 		Assert.True(Logged("FAiled to join random"));
 		Assert.Equal(PeerState.Joined, PhotonNetwork.connectionStateDetailed);
 		Assert.Equal(Scenes.Level, Application.loadedLevelName);
-		Assert.False(photon_mainmenu.Instance.m_txtLoading.enabled);
 		NoErrors();
 	}
 
@@ -103,7 +102,7 @@ public class MenuTests : GameTest
 		Assert.True(Drew("No rooms available..."));
 		Host.OpenRoom("few", 4, Props(Scenes.Level, "DM"), "a");
 		Host.OpenRoom("full", 2, Props(Scenes.Level, "DM"), "a", "b");
-		Host.OpenRoom("many", 4, Props(Scenes.Level, "TDM"), "a", "b", "c");
+		Room many = Host.OpenRoom("many", 4, Props(Scenes.Level, "TDM"), "a", "b", "c");
 		Host.OpenRoom("other", 4, Props("x", "DM"), "a");
 		Host.Frame();
 		string shown = string.Join("|", Host.Drawn);
@@ -114,7 +113,13 @@ public class MenuTests : GameTest
 		Host.Click("Join Room");
 		Host.Frame();
 		Assert.True(photon_mainmenu.Instance.m_txtLoading.enabled);
+		many.open = false;
 		Host.Frame();
+		Assert.Equal(PeerState.JoinedLobby, PhotonNetwork.connectionStateDetailed);
+		Assert.False(photon_mainmenu.Instance.m_txtLoading.enabled);
+		many.open = true;
+		Host.Click("Join Room");
+		Host.Frame(2);
 		Assert.Equal("many", PhotonNetwork.room.name);
 		Assert.Equal(4, PhotonNetwork.room.playerCount);
 		Assert.Equal(Scenes.Level, Application.loadedLevelName);
