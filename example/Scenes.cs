@@ -163,7 +163,6 @@ public static class Scenes
 		root.AddComponent<PhotonView>();
 		CharacterController cc = root.AddComponent<CharacterController>();
 		cc.size = new Vector3(1, 2, 1);
-		cc.enabled = false;
 		root.AddComponent<FPSInputController>().enabled = false;
 		root.AddComponent<MouseLook>().enabled = false;
 		root.AddComponent<CharacterMotor>().enabled = false;

@@ -26,7 +26,6 @@ public class CombatTests : GameTest
 	{
 		GameObject foe = Host.InstantiateAs(a, "Player", new Vector3(0, 1, 10), Quaternion.identity);
 		Host.Frame();
-		foe.GetComponent<CharacterController>().enabled = true;
 		return foe;
 	}
 	static void Dmg(GameObject v, float d, PhotonPlayer by) { v.GetComponent<PhotonView>().RPC("RPC_DoDamage", PhotonTargets.AllViaServer, d, by); Host.Frame(); }
@@ -181,11 +180,12 @@ public class CombatTests : GameTest
 			w.m_RemoteProjType = (REMOTE_PROJECTILE_TYPE)t;
 			w.BRASANIA_RangedWeaponFire(Ht());
 		}
-		foreach (string n in new[] { "rpg_rocket", "grenade", "laser", "mega", "flame", "slime" })
+		string[] types = { "rpg_rocket", "grenade", "laser", "mega", "flame", "slime" };
+		for (int t = 0; t < types.Length; t++)
 		{
-			GameObject p = GameObject.Find(n + "(Clone)");
+			GameObject p = GameObject.Find(types[t] + "(Clone)");
 			Assert.Equal(V, p.rigidbody.velocity);
-			Assert.Equal(4, p.GetComponent<block3d_normal_projectile>()?.m_Dmg ?? 4);
+			if (t < 4) Assert.Equal(4, p.GetComponent<block3d_normal_projectile>().m_Dmg);
 		}
 		Host.Wait(2.9f);
 		Assert.NotNull(GameObject.Find("slime(Clone)"));
