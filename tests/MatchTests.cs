@@ -46,6 +46,8 @@ public class MatchTests : GameTest
 		Assert.Equal(2, me.customProperties["Kills"]);
 		Host.Wait(0.2f);
 		Assert.Equal(new object[] { 0, 0 }, new[] { me.customProperties["Kills"], me.customProperties["Deaths"] });
+		Host.Wait(1);
+		Assert.Equal("", ig.m_PauseText.text);
 
 		Host.Mouse(0.85f * 1024, 0.1f * 768);
 		Host.Frame();
@@ -105,16 +107,19 @@ public class MatchTests : GameTest
 		Host.Wait(7);
 		Assert.Equal(340, cam.transform.localEulerAngles.y, 1);
 
-		Host.Build(() => { GameObject bot = Scenes.Go("Bot"); bot.tag = "Enemy"; bot.AddComponent<Collider>(); });
+		GameObject foe = Host.InstantiateAs(Host.AddPlayer("Other"), "Player", Vector3.zero, Quaternion.identity);
+		Host.Frame();
 		mm.OnGotKilled("Killer");
 		block3d_mp_ChatSystem.Instance.OnGotKilled();
 		Assert.True(mm.m_txtKilledBy.enabled);
 		Assert.Equal("Killed by Killer", mm.m_txtKilledBy.text);
 		Host.Mouse(0.5f * 1024, 0.1f * 768);
 		Host.Frame(2);
-		GameObject player = Find<block3d_photonPlayerSync>().gameObject;
+		GameObject player = GameObject.Find(PhotonNetwork.player.name);
 		Assert.Equal(new Vector3(20, 0, 0), player.transform.position);
 		Assert.True(!cam.activeSelf && !mm.m_txtKilledBy.enabled && block3d_mp_ChatSystem.Instance.m_chatUIEnabled);
+		Object.Destroy(foe);
+		Host.Frame();
 		mm.SpawnPlayer();
 		Assert.Single(Object.FindObjectsOfType<block3d_photonPlayerSync>());
 
