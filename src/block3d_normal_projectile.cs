@@ -24,6 +24,8 @@ public class block3d_normal_projectile : Photon.MonoBehaviour
 	
 	private AudioSource m_SFXSource = null;
 	
+	private bool m_Destroyed = false;
+	
 	// Use this for initialization
 	void Awake()
 	{
@@ -53,22 +55,26 @@ public class block3d_normal_projectile : Photon.MonoBehaviour
 	
 	void OnCollisionStay(Collision _other)
 	{
-		checkCollision(_other.gameObject);
+		if (!m_CanBounce)
+			checkCollision(_other.gameObject);
 	}
 	
 	void OnTriggerStay(Collider _other)
 	{
-		checkCollision(_other.gameObject);
+		if (!m_CanBounce)
+			checkCollision(_other.gameObject);
 	}
 	
 	void OnCollisionExit(Collision _other)
 	{
-		checkCollision(_other.gameObject);
+		if (!m_CanBounce)
+			checkCollision(_other.gameObject);
 	}
 	
 	void OnTriggerExit(Collider _other)
 	{
-		checkCollision(_other.gameObject);
+		if (!m_CanBounce)
+			checkCollision(_other.gameObject);
 	}
 	void playSfx(AudioClip _clip)
 	{
@@ -83,8 +89,9 @@ public class block3d_normal_projectile : Photon.MonoBehaviour
 		
 	void destroyMe()
 	{
-		if (gameObject != null)
+		if (gameObject != null && !m_Destroyed)
 		{
+			m_Destroyed = true;
 			AudioSource.PlayClipAtPoint(m_ImpactSFX,transform.position,100);
 			
 			if (m_CreateDebris)
@@ -97,6 +104,9 @@ public class block3d_normal_projectile : Photon.MonoBehaviour
 	}
 	void checkCollision(GameObject _other)
 	{	
+		if (m_Destroyed)
+		{ return;}
+		
 		if (_other.name.Contains("rpg_rocket"))
 		{ return;}
 		

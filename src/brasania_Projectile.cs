@@ -23,6 +23,7 @@ public class brasania_Projectile : Photon.MonoBehaviour
 	public float m_ExplosionVol;
 	
 	private Transform transform;
+	private bool m_Hit = false;
 	void Start ()
 	{
 		
@@ -145,8 +146,9 @@ public class brasania_Projectile : Photon.MonoBehaviour
 	}
 	
 	private void dodmg(GameObject _other) {
-		if(_other.name == "collector")
+		if(_other.name == "collector" || m_Hit)
 			return;
+		m_Hit = true;
 		
 		if(m_IsFake == false)
 		_other.SendMessage("Hit",m_Dmg,SendMessageOptions.DontRequireReceiver);		

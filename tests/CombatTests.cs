@@ -222,14 +222,18 @@ public class CombatTests : GameTest
 		foreach (GameObject g in s) g.SendMessage("OnTriggerEnter", col);
 		Host.Frame();
 		Assert.True(s.All(g => g != null) && Debris() == 0);
-		s[0].SendMessage("OnCollisionEnter", hit);
-		s[1].SendMessage("OnCollisionEnter", hit);
+		foreach (string m in new[] { "OnCollisionEnter", "OnCollisionEnter", "OnCollisionStay", "OnCollisionExit" }) { s[0].SendMessage(m, hit, SendMessageOptions.DontRequireReceiver); s[1].SendMessage(m, hit); }
 		Host.Frame();
 		Assert.True(Hp(foe) == 3 && s[0] == null && s[1] == null && Debris() > 2);
 		Find<block3d_mp_deris>().SendMessage("OnCollisionEnter", hit);
 		Host.Wait(1);
 		Assert.Equal(2, Hp(foe));
 		Assert.Equal(2, Debris());
+		block3d_normal_projectile bouncer = s[3].GetComponent<block3d_normal_projectile>();
+		bouncer.m_CanBounce = true; bouncer.m_Dmg = 1;
+		foreach (string m in new[] { "OnCollisionEnter", "OnCollisionStay", "OnCollisionExit" }) s[3].SendMessage(m, hit);
+		Host.Frame();
+		Assert.True(Hp(foe) == 1 && s[3] != null);
 		Host.Wait(2);
 		Assert.Equal(0, Debris());
 		Host.Wait(2);
@@ -267,6 +271,7 @@ public class CombatTests : GameTest
 		st.ReceiveDmg(60);
 		Host.Frame();
 		Assert.True(Drew("HP = 40") && me != null);
+		cam.SetActive(false);
 		st.ReceiveDmg(40);
 		Host.Frame();
 		Assert.True(me == null);
