@@ -38,11 +38,11 @@ internal static class TeamExtensions
             Debug.LogWarning("JoinTeam was called in state: "+PhotonNetwork.connectionStateDetailed+". Not connectedAndReady.");
         }
 
-        PunTeams.Team currentTeam = PhotonNetwork.player.GetTeam();
+        PunTeams.Team currentTeam = player.GetTeam();
         // Properties are sent only when the team actually changes.
         if (currentTeam != team)
         {
-            PhotonPlayer playerToSet = PhotonNetwork.player;
+            PhotonPlayer playerToSet = player;
 
             Hashtable props = new Hashtable();
             // Stored as a byte to match the unboxing cast in GetTeam.

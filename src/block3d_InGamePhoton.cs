@@ -210,6 +210,7 @@ public class block3d_InGamePhoton : Photon.MonoBehaviour {
 	}
 	bool checkKills()
 	{
+		doSortPlayers();
 		if(m_AllPlayers == null)
 			return false;
 		// Set only if MaxKills to Win is set
@@ -220,8 +221,7 @@ public class block3d_InGamePhoton : Photon.MonoBehaviour {
 				if(m_Player.customProperties.ContainsKey("Kills")){
 					int kCount = (int)m_Player.customProperties["Kills"];
 					// The first player in list order who reaches the limit wins; the list is
-					// sorted by kills when the scoreboard draws, so ties go to whoever sorts
-					// first.
+					// sorted by kills above, so ties go to whoever sorts first.
 					if(kCount >= m_MaxKillsToWin)
 					{
 						m_BTNGO.guiTexture.enabled =false;

@@ -48,6 +48,11 @@ public class MatchTests : GameTest
 		Assert.Equal(new object[] { 0, 0 }, new[] { me.customProperties["Kills"], me.customProperties["Deaths"] });
 		Host.Wait(1);
 		Assert.Equal("", ig.m_PauseText.text);
+		ig.m_isPaused = false;
+		Host.Frame();
+		Host.AddPlayer("Late").SetCustomProperties(new Hashtable { { "Kills", 2 } });
+		Host.Frame(2);
+		Assert.Equal("Late Won!", ig.m_PauseText.text);
 
 		Host.Mouse(0.85f * 1024, 0.1f * 768);
 		Host.Frame();
@@ -146,6 +151,11 @@ public class MatchTests : GameTest
 		me.SetTeam(PunTeams.Team.blue);
 		Assert.Equal((byte)2, me.customProperties["team"]);
 		Assert.Equal(PunTeams.Team.blue, me.GetTeam());
+		Find<bg3d_MainPhoton>().OnCreateLevel0_Clicked();
+		Host.Frame(5);
+		PhotonPlayer other = Host.AddPlayer("Other");
+		other.SetTeam(PunTeams.Team.red);
+		Assert.Equal(PunTeams.Team.red, other.GetTeam());
 		NoErrors();
 	}
 }
