@@ -21,9 +21,8 @@ public class BRASANIA_HELPERS
 
     public static float SCALE (float _float)
     {
-        // The float is routed through the y coordinate, so the result also includes the vertical
-        // offset.
-        return scale (null, new Rect (0f, _float, 0f, 0f), null).yMin;
+        // The float is routed through the width, so no bar offset is added.
+        return scale (null, new Rect (0f, 0f, _float, 0f), null).width;
     }
 
     public static void SCALE (GUIText _guitext)

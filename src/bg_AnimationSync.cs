@@ -64,7 +64,7 @@ public class bg_AnimationSync : MonoBehaviour {
 			if( _anim == m_AnimIdle ) {
 				// Stopping first cuts the walk clip off at once instead of letting it run under
 				// idle.
-				m_Animation.Stop();
+				m_Animation.Stop( m_AnimWalk );
 			}
 			m_Animation.Play( _anim );
 		}

@@ -30,9 +30,8 @@ public class block3d_photon_availablerooms : MonoBehaviour
 
 	void Update()
 	{
-		// The list is rebuilt only when the room count changes, so updates that keep the count the
-		// same are not picked up.
-		if( PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby && m_AvailableRooms.Count != PhotonNetwork.GetRoomList().Length ) {
+		// The list is rebuilt every frame in the lobby, so rooms that come, go or change are picked up.
+		if( PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby ) {
 			m_AvailableRooms.Clear();
 			m_AvailableRooms.AddRange(PhotonNetwork.GetRoomList());
 			m_AvailableRooms.Sort( sortRooms );

@@ -100,7 +100,7 @@ public class MenuTests : GameTest
 	{
 		InLobby();
 		Assert.True(Drew("No rooms available..."));
-		Host.OpenRoom("few", 4, Props(Scenes.Level, "DM"), "a");
+		Room few = Host.OpenRoom("few", 4, Props(Scenes.Level, "DM"), "a");
 		Host.OpenRoom("full", 2, Props(Scenes.Level, "DM"), "a", "b");
 		Room many = Host.OpenRoom("many", 4, Props(Scenes.Level, "TDM"), "a", "b", "c");
 		Host.OpenRoom("other", 4, Props("x", "DM"), "a");
@@ -110,6 +110,12 @@ public class MenuTests : GameTest
 		Assert.DoesNotContain("full", shown);
 		Assert.DoesNotContain("other", shown);
 		Assert.DoesNotContain("No rooms", shown);
+		few.visible = false;
+		Host.OpenRoom("new", 4, Props(Scenes.Level, "DM"), "a", "b");
+		Host.Frame();
+		shown = string.Join("|", Host.Drawn);
+		Assert.Contains("[TDM] many|3/4|button [Join Room]|[DM] new|2/4|button [Join Room]", shown);
+		Assert.DoesNotContain("few", shown);
 		Host.Click("Join Room");
 		Host.Frame();
 		Assert.True(photon_mainmenu.Instance.m_txtLoading.enabled);

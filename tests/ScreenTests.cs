@@ -32,7 +32,7 @@ public class ScreenTests : GameTest
 	{
 		Host.SetScreen(1024, 1536);
 		Assert.Equal(new Rect(20, 424, 200, 100), BRASANIA_HELPERS.SCALE(new Rect(10, 20, 100, 50)));
-		Assert.Equal(404f, BRASANIA_HELPERS.SCALE(10f));
+		Assert.Equal(20f, BRASANIA_HELPERS.SCALE(10f));
 		GUITexture tex = null; GUIText txt = null;
 		Host.Build(() => { tex = Scenes.Go("tex").AddComponent<GUITexture>(); txt = Scenes.Text("txt", "", 0, 0); });
 		tex.pixelInset = new Rect(-10, -5, 20, 10);

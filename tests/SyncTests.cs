@@ -166,7 +166,7 @@ public class SyncTests : GameTest
 			h.m_RemoteHand = hand = Scenes.Go("hand", h.transform);
 			h.m_HeadRotX = 20; h.m_HeadOffset = 10; h.m_HandOffset = -5; h.m_TweenSpeed = 0.02f;
 			avatar = Scenes.Go("avatar");
-			body = Anim(Scenes.Go("mesh", avatar.transform), "idle", "walk");
+			body = Anim(Scenes.Go("mesh", avatar.transform), "idle", "walk", "wave");
 			bg_AnimationSync a = body.gameObject.AddComponent<bg_AnimationSync>();
 			a.m_LegL = Scenes.Go("legL", body.transform).transform;
 			a.m_LegR = Scenes.Go("legR", body.transform).transform;
@@ -179,11 +179,12 @@ public class SyncTests : GameTest
 		Assert.Equal(30, head.transform.localEulerAngles.z, 3);
 		Assert.Equal(15, hand.transform.localEulerAngles.z, 3);
 		Assert.True(body.IsPlaying("idle"));
+		body.Play("wave");
 		avatar.transform.position = new Vector3(0.1f, 0, 0);
 		Host.Frame();
 		Assert.True(body.IsPlaying("walk"));
 		Host.Frame();
-		Assert.True(body.IsPlaying("idle") && !body.IsPlaying("walk"));
+		Assert.True(body.IsPlaying("idle") && !body.IsPlaying("walk") && body.IsPlaying("wave"));
 
 		Assert.False(blade.activeSelf);
 		arm.Play("ChainSawAttack");

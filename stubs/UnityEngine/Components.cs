@@ -118,6 +118,7 @@ namespace UnityEngine
 		}
 		public void CrossFade(string animation) { Play(animation); }
 		public void Stop() { foreach (AnimationState s in m_States) s.enabled = false; }
+		public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.enabled = false; }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 		internal override void OnCloned(Dictionary<Object, Object> map)
 		{
