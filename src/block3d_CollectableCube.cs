@@ -79,20 +79,19 @@ public class block3d_CollectableCube : Photon.MonoBehaviour
 	
 	public void OnUsed ()
 	{
-		if (photonView != null) {
-			// Sent to all through the server, but only the owner's copy actually destroys the
-			// network object.
-			photonView.RPC ("DestroyMeClients", PhotonTargets.AllViaServer);
-		} else {			
-			Destroy (gameObject);
-		}
-		
-		
 		m_UsedCount++;
 		
 		// Once uses reach the maximum, the cube is hidden and stops colliding locally while the
 		// destroy message arrives.
 		if (m_UsedCount >= m_MaxUsedCount) {
+			
+			if (photonView != null) {
+				// Sent to all through the server, but only the owner's copy actually destroys the
+				// network object.
+				photonView.RPC ("DestroyMeClients", PhotonTargets.AllViaServer);
+			} else {			
+				Destroy (gameObject);
+			}
 			
 			if (collider != null) {
 				

@@ -67,6 +67,9 @@ public class block3d_InGamePhoton : Photon.MonoBehaviour {
 		// Message handling is paused in LoadMap before a scene switch, so it is turned back on
 		// here or no network events would arrive in this scene.
 		PhotonNetwork.isMessageQueueRunning = true;
+		// Awake has already sent a client that is not connected back to the menu.
+		if (!PhotonNetwork.connected)
+			return;
 		m_isPaused = true;
 		m_GameMode = (string)PhotonNetwork.room.customProperties["GameMode"];
 		// Each key is set with its own call; the scoreboard and checkKills read "Kills" and

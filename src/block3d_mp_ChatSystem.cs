@@ -34,7 +34,7 @@ public class block3d_mp_ChatSystem : Photon.MonoBehaviour
 				}
 				else
 				{
-					m_ChatMsgs.RemoveAt(i);
+					m_ChatMsgs.RemoveAt(i--);
 				}
 			}
 		}

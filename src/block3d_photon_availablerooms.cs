@@ -60,6 +60,7 @@ public class block3d_photon_availablerooms : MonoBehaviour
 			}
 			m_RoomScroll = GUILayout.BeginScrollView( m_RoomScroll, new GUILayoutOption[0] );
 			m_AvailableRooms.Sort( sortRooms );
+			int shownRooms = 0;
 			foreach (RoomInfo room in m_AvailableRooms)
 			{
 				// Full rooms are hidden, and only rooms whose SceneName property matches the
@@ -67,6 +68,7 @@ public class block3d_photon_availablerooms : MonoBehaviour
 				if (m_AvailableRooms.Count > 0 && room.playerCount < room.maxPlayers )
 				{
 					if( (string) room.customProperties["SceneName"] == m_LevelToFilter ) {
+						shownRooms++;
 						GUILayout.BeginHorizontal( "box" );
 						string roomName = string.Format("[{0}] {1}", (string) room.customProperties["GameMode"], room.name);
 						GUILayout.Label( roomName, lblStyle );
@@ -89,9 +91,8 @@ public class block3d_photon_availablerooms : MonoBehaviour
 				}
 			}
 			
-			// The empty message counts all rooms, so it stays hidden when rooms exist but none
-			// match the filter or have space.
-			if (m_AvailableRooms.Count == 0)
+			// The empty message shows when no room matches the filter and has space.
+			if (shownRooms == 0)
 			{
 				GUILayout.Label("No rooms available...", lblStyle);
 			}

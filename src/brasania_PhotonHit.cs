@@ -47,12 +47,13 @@ public class brasania_PhotonHit : Photon.MonoBehaviour
 		if(m_SHOWTESTINGBOX==false)
 			return;
 		GUILayout.BeginArea(BRASANIA_HELPERS.SCALE(m_TESTINGBOXPOS),string.Empty,"box");
-		if(GUILayout.Button("HIT") || Input.GetKeyUp(KeyCode.Backslash)) {
+		// OnGUI runs for several events a frame; the key is read in the frame's one repaint.
+		if(GUILayout.Button("HIT") || (Event.current.type == EventType.Repaint && Input.GetKeyUp(KeyCode.Backslash))) {
 			Hit(1);
 		}
 	
 		
-		if(GUILayout.Button("RPG")|| Input.GetKeyUp(KeyCode.Backspace)) {
+		if(GUILayout.Button("RPG")|| (Event.current.type == EventType.Repaint && Input.GetKeyUp(KeyCode.Backspace))) {
 			HitByRocketOrGrenade(5);
 		}
 		GUILayout.Label("HP " + m_Currenthp);

@@ -39,6 +39,15 @@ namespace UnityEngine
 
 	public class GUILayoutOption { }
 
+	public enum EventType { Repaint }
+
+	/// <summary>The current IMGUI event: the stand-in runs OnGUI once a frame, as its repaint.</summary>
+	public class Event
+	{
+		public static Event current = new Event();
+		public EventType type = EventType.Repaint;
+	}
+
 	public static class GUI
 	{
 		static GUISkin s_Default = new GUISkin(), s_Skin = s_Default;
