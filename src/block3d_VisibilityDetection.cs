@@ -53,7 +53,7 @@ public class block3d_VisibilityDetection : MonoBehaviour {
 			{
 				string _goName = hit.collider.gameObject.name;
 				//we make sure the object is a player and not any other
-				if(m_Target != null && _goName != m_Target.name && hit.collider.gameObject.tag == "Player" && Camera.main != null && m_Lbl != null)
+				if((m_Target == null || _goName != m_Target.name) && hit.collider.gameObject.tag == "Player" && Camera.main != null && m_Lbl != null)
 				{
 					// Viewport coordinates go straight to the label position, since GUIText is
 					// placed in 0..1 screen space.
