@@ -40,7 +40,7 @@ public class block3d_gui_btn : MonoBehaviour
 		{
 			for (int i = 0, len = Input.touchCount; i < len; i++)
 			{
-				Touch touch = (Touch)Input.GetTouch(i);
+				Touch touch = Input.GetTouch(i);
 				if (m_BtnTexture.HitTest(touch.position) && touch.phase == TouchPhase.Began)
 				{
 					doBtnfucntions();
@@ -110,7 +110,7 @@ public class block3d_gui_btn : MonoBehaviour
 	}
 	void destroyAllGO()
 	{
-		GameObject[] allRootGO = FindObjectsOfType<GameObject>() as GameObject[];
+		GameObject[] allRootGO = FindObjectsOfType<GameObject>();
 		foreach(GameObject rootGO in allRootGO)
 		{
 			if (rootGO.transform.parent == null)

@@ -99,7 +99,7 @@ public class block3d_photonPlayerSync : Photon.MonoBehaviour
 						
 			if (PlayerPrefs.HasKey("PlayerSkin"))
 			{
-				int skinIdx =  (int) PlayerPrefs.GetInt("PlayerSkin");
+				int skinIdx = PlayerPrefs.GetInt("PlayerSkin");
 				m_LocalPlayerStuff.renderer.material = m_Skins[skinIdx];
 
 				this.photonView.RPC("RPC_SetSkin", PhotonTargets.OthersBuffered, skinIdx);

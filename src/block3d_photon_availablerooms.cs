@@ -53,12 +53,12 @@ public class block3d_photon_availablerooms : MonoBehaviour
 			lblStyle.normal.textColor = Color.black;
 			lblStyle.normal.textColor = Color.black;
 			if( m_AreaStyle != string.Empty ){
-				GUILayout.BeginArea( BRASANIA_HELPERS.SCALE( m_RoomsPos ), string.Empty, (GUIStyle)m_AreaStyle );
+				GUILayout.BeginArea( BRASANIA_HELPERS.SCALE( m_RoomsPos ), string.Empty, m_AreaStyle );
 			}
 			else {
 				GUILayout.BeginArea( BRASANIA_HELPERS.SCALE( m_RoomsPos ) );
 			}
-			m_RoomScroll = GUILayout.BeginScrollView( m_RoomScroll, new GUILayoutOption[0] );
+			m_RoomScroll = GUILayout.BeginScrollView( m_RoomScroll );
 			m_AvailableRooms.Sort( sortRooms );
 			int shownRooms = 0;
 			foreach (RoomInfo room in m_AvailableRooms)

@@ -30,7 +30,7 @@ public class photontester : MonoBehaviour
     {
 
         // PUN loads the prefab by name, so it has to be in a Resources folder.
-        GameObject g = (GameObject)PhotonNetwork.Instantiate(m_pfb_NetworkPlayer.name, transform.position, transform.rotation, 0);
+        PhotonNetwork.Instantiate(m_pfb_NetworkPlayer.name, transform.position, transform.rotation, 0);
 
     }
 
