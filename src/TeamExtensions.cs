@@ -42,12 +42,10 @@ internal static class TeamExtensions
         // Properties are sent only when the team actually changes.
         if (currentTeam != team)
         {
-            PhotonPlayer playerToSet = player;
-
             Hashtable props = new Hashtable();
             // Stored as a byte to match the unboxing cast in GetTeam.
             props.Add("team", (byte)team);
-            playerToSet.SetCustomProperties(props);
+            player.SetCustomProperties(props);
         }
     }
 }

@@ -78,9 +78,8 @@ public class block3d_photonPlayerSync : Photon.MonoBehaviour
 			
 			Destroy(m_txtMyName);
 
-			GameObject go = gameObject;
-			go.GetComponent<CharacterController>().enabled = true;
-			go.SendMessage("EnableComps",true,SendMessageOptions.DontRequireReceiver);
+			gameObject.GetComponent<CharacterController>().enabled = true;
+			gameObject.SendMessage("EnableComps",true,SendMessageOptions.DontRequireReceiver);
 			
 			if (Application.isEditor ||  Application.isWebPlayer || Application.platform==RuntimePlatform.WindowsPlayer)
 			{

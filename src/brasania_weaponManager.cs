@@ -60,17 +60,16 @@ public class brasania_weaponManager : Photon.MonoBehaviour {
 	bool m_isSlimer = false;
 	private void onFireProjectile(Hashtable _data,string _funcName) {
 		if(_data != null) {
-			Hashtable _list = _data;
 			if(photonView.isMine) {
 				
 				ExitGames.Client.Photon.Hashtable _cpy = new ExitGames.Client.Photon.Hashtable();
-				_cpy.Add("pos",_list["pos"]);
-				_cpy.Add("rot",_list["rot"]);
-				_cpy.Add("velocity",_list["velocity"]);
-				_cpy.Add("speed",_list["speed"]);
+				_cpy.Add("pos",_data["pos"]);
+				_cpy.Add("rot",_data["rot"]);
+				_cpy.Add("velocity",_data["velocity"]);
+				_cpy.Add("speed",_data["speed"]);
 				
-				_cpy.Add("dmg",_list["dmg"]);
-				_cpy.Add("realvec",_list["realvec"]);
+				_cpy.Add("dmg",_data["dmg"]);
+				_cpy.Add("realvec",_data["realvec"]);
 				
 				_cpy.Add("isflamer",m_isFlamer);
 				_cpy.Add("isSlimer",m_isSlimer);
