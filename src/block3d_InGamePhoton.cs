@@ -120,8 +120,8 @@ public class block3d_InGamePhoton : Photon.MonoBehaviour {
 	void OnGUI()
 	{
 		GUI.skin = m_Skin;
-		GUIStyle m_style = new GUIStyle("Label");
-		m_style.fontSize = (int)(Screen.height * m_LblScale);
+		GUIStyle style = new GUIStyle("Label");
+		style.fontSize = (int)(Screen.height * m_LblScale);
 		// Draw if it is paused.
 		if(m_isPaused)
 		{
@@ -132,10 +132,10 @@ public class block3d_InGamePhoton : Photon.MonoBehaviour {
 			// The list is rebuilt from the room every frame, so players who joined or left show up
 			// without extra bookkeeping.
 			doSortPlayers();
-			foreach(PhotonPlayer m_Player in m_AllPlayers)
+			foreach(PhotonPlayer player in m_AllPlayers)
 			{
 				// Highlight the local player's own row
-				if(PhotonNetwork.player.name == m_Player.name)
+				if(PhotonNetwork.player.name == player.name)
 				{
 					GUI.color =  Color.green;
 				}
@@ -144,18 +144,18 @@ public class block3d_InGamePhoton : Photon.MonoBehaviour {
 					GUI.color =  Color.red;
 				}
 				GUILayout.BeginHorizontal();
-				GUILayout.Label(m_Player.name, m_style);
-				if(m_Player.customProperties.ContainsKey("Kills")){
-					GUILayout.Label("Kills: " + ((int)m_Player.customProperties["Kills"]).ToString(),m_style);
+				GUILayout.Label(player.name, style);
+				if(player.customProperties.ContainsKey("Kills")){
+					GUILayout.Label("Kills: " + ((int)player.customProperties["Kills"]).ToString(),style);
 				}
 				else{
-					GUILayout.Label("Loading...",m_style);
+					GUILayout.Label("Loading...",style);
 				}
-				if(m_Player.customProperties.ContainsKey("Deaths")){
-					GUILayout.Label("Deaths: " + ((int)m_Player.customProperties["Deaths"]).ToString(),m_style);
+				if(player.customProperties.ContainsKey("Deaths")){
+					GUILayout.Label("Deaths: " + ((int)player.customProperties["Deaths"]).ToString(),style);
 				}
 				else{
-					GUILayout.Label("Loading...",m_style);
+					GUILayout.Label("Loading...",style);
 				}
 				GUILayout.EndHorizontal();
 			}
@@ -219,16 +219,16 @@ public class block3d_InGamePhoton : Photon.MonoBehaviour {
 		// Set only if MaxKills to Win is set
 		if(m_MaxKillsToWin > 0)
 		{
-			foreach(PhotonPlayer m_Player in m_AllPlayers)
+			foreach(PhotonPlayer player in m_AllPlayers)
 			{
-				if(m_Player.customProperties.ContainsKey("Kills")){
-					int kCount = (int)m_Player.customProperties["Kills"];
+				if(player.customProperties.ContainsKey("Kills")){
+					int kCount = (int)player.customProperties["Kills"];
 					// The first player in list order who reaches the limit wins; the list is
 					// sorted by kills above, so ties go to whoever sorts first.
 					if(kCount >= m_MaxKillsToWin)
 					{
 						m_BTNGO.guiTexture.enabled =false;
-						m_FinshedStr = string.Format("{0} Won!",m_Player.name);
+						m_FinshedStr = string.Format("{0} Won!",player.name);
 						return true;
 					}
 				}
@@ -341,40 +341,40 @@ public class block3d_InGamePhoton : Photon.MonoBehaviour {
 		
 		// Disable the wrong part of the control scheme based off the runtime platform
 		
-		foreach(Transform m_Child in m_Player.transform)
+		foreach(Transform child in m_Player.transform)
 		{
 			// The prefab carries both local and remote parts; the local owner removes the remote
 			// body and its own name label and keeps touchpads only on mobile platforms.
-			switch(m_Child.gameObject.name)
+			switch(child.gameObject.name)
 			{
 			case "remote_character":
-				Destroy(m_Child.gameObject);
+				Destroy(child.gameObject);
 				break;
 			case "touchpads":
 				if(Application.platform == RuntimePlatform.Android ||
 				   Application.platform == RuntimePlatform.IPhonePlayer ||
 				   Application.platform == RuntimePlatform.WP8Player)
 				{
-					m_Child.gameObject.SetActive(true);
+					child.gameObject.SetActive(true);
 				}
 				else
 				{
-					Destroy(m_Child.gameObject);
+					Destroy(child.gameObject);
 				}
 				break;
 			case "cam":
-				m_Child.gameObject.SetActive(true);
+				child.gameObject.SetActive(true);
 				// Enable mouse look on desktop
 				if(Application.isEditor || Application.isWebPlayer || Application.platform == RuntimePlatform.WindowsPlayer)
 				{
-					m_Child.gameObject.GetComponent<MouseLook>().enabled = true;
+					child.gameObject.GetComponent<MouseLook>().enabled = true;
 				}
 				break;
 			case "collector":
-				m_Child.gameObject.SetActive(true);
+				child.gameObject.SetActive(true);
 				break;
 			case "txtMyName":
-				Destroy(m_Child.gameObject);
+				Destroy(child.gameObject);
 				break;
 			default:
 				break;
