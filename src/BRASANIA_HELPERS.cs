@@ -32,7 +32,7 @@ public class BRASANIA_HELPERS
 
     /// <summary>
     /// Scales uniformly to fit the screen and centres the result with bars on the other axis. With
-    /// a 1024x600 screen, aspect 1.71 &gt; 1.33, so _num = 600/384 = 1.5625 and offset.x = (1024 -
+    /// a 1024x600 screen, aspect 1.71 &gt; 1.33, so _scale = 600/384 = 1.5625 and offset.x = (1024 -
     /// 800)/2 = 112.
     /// </summary>
     private static Rect scale (GUITexture _texture, Rect _rect, GUIText _guitxt)
@@ -41,26 +41,26 @@ public class BRASANIA_HELPERS
         float _sh = Screen.height;
 
         float _aspect = _sw / _sh;
-        float _num = 1f;
+        float _scale = 1f;
 
         Vector2 _offset = Vector2.zero;
 
         // A narrower screen fits by width and puts bars at top and bottom.
         if (_aspect < (WIDTH) / (HEIGHT)) {
-            _num = Screen.width / WIDTH;
-            _offset.y += (Screen.height - HEIGHT * _num) * 0.5f;
+            _scale = Screen.width / WIDTH;
+            _offset.y += (Screen.height - HEIGHT * _scale) * 0.5f;
         } else {
-            _num = Screen.height / HEIGHT;
-            _offset.x += (Screen.width - WIDTH * _num) * 0.5f;
+            _scale = Screen.height / HEIGHT;
+            _offset.x += (Screen.width - WIDTH * _scale) * 0.5f;
         }
 
         if (_texture) {
 
-            float width = _texture.pixelInset.width * _num;
-            float height = _texture.pixelInset.height * _num;
+            float width = _texture.pixelInset.width * _scale;
+            float height = _texture.pixelInset.height * _scale;
 
-            float newX = _texture.pixelInset.x * _num;
-            float newY = _texture.pixelInset.y * _num;
+            float newX = _texture.pixelInset.x * _scale;
+            float newY = _texture.pixelInset.y * _scale;
 
             _texture.pixelInset = new Rect (newX, newY, width, height);
 
@@ -68,16 +68,16 @@ public class BRASANIA_HELPERS
 
         if (_guitxt) {
 
-            float newX = _guitxt.pixelOffset.x * _num;
-            float newY = _guitxt.pixelOffset.y * _num;
+            float newX = _guitxt.pixelOffset.x * _scale;
+            float newY = _guitxt.pixelOffset.y * _scale;
 
             // Font size is truncated to a whole number.
-            _guitxt.fontSize = (int)(_guitxt.fontSize * _num);
+            _guitxt.fontSize = (int)(_guitxt.fontSize * _scale);
             _guitxt.pixelOffset = new Vector2 (newX + _offset.x, newY + _offset.y);
         }
 
 
 
-        return new Rect ((_rect.x) * _num + _offset.x, (_rect.y) * _num + _offset.y, (_rect.width) * _num, (_rect.height) * _num);
+        return new Rect ((_rect.x) * _scale + _offset.x, (_rect.y) * _scale + _offset.y, (_rect.width) * _scale, (_rect.height) * _scale);
     }
 }
